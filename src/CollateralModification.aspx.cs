@@ -437,7 +437,8 @@ public partial class CollateralModification : FT.BasePage
                             }
                             else
                             {
-                                btnBuySell.ToolTip = "Click here for Sell Off Stock";
+                                if (btnBuySell != null)
+                                    btnBuySell.ToolTip = "Click here for Sell Off Stock";
                                 e.Row.ToolTip = "Click here for Sell Off Stock";
                                 e.Row.Style.Add("cursor", "pointer");
                                 e.Row.Attributes.Add("onclick", "javascript:SquareOff('" + e.Row.Cells[colMktSegIdx].Text.Trim() + "','" + e.Row.Cells[colSymbolIdx].Text.Trim() + "','" + e.Row.Cells[colSeriesIdx].Text.Trim() + "','" + e.Row.Cells[colSellOfTodayIdx].Text.Trim() + "','" + e.Row.Cells[colSellOfReceivablesIdx].Text.Trim() + "','" + e.Row.Cells[colSellOfDematIdx].Text.Trim() + "','" + e.Row.Cells[colTokenIdx].Text.Trim() + "','" + strScripName + "','" + e.Row.Cells[colSellOfPOOLIdx].Text.Trim() + "')");

@@ -111,7 +111,10 @@ public partial class FTReportGridUC : UserControl
             objMail.Subject = EmailSubject;
             objMail.Body = swGrid.ToString();
             objMail.IsBodyHtml = true;
-            new SmtpClient().Send(objMail);
+            SmtpClient objClient = new SmtpClient();
+            objClient.DeliveryMethod = objSmtp.DeliveryMethod;
+            objClient.PickupDirectoryLocation = objSmtp.SpecifiedPickupDirectory.PickupDirectoryLocation;
+            objClient.Send(objMail);
         }
     }
 
