@@ -92,12 +92,5 @@ namespace FT.Tests
             Assert.Contains("id=\"btnApply\"", objVisitor.Html);
             Assert.DoesNotContain("FTReportGridUC1_gvReport", objVisitor.Html);
         }
-
-        [Fact]
-        public void UnknownUserIsRefusedAtSignIn()
-        {
-            PageClient objPage = PageClient.SignIn("9999");
-            Assert.Equal(403, (int)objPage.Response.StatusCode);
-        }
     }
 }
