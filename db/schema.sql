@@ -1,6 +1,6 @@
 -- Database of the collateral modification page.
 
--- Stock view of a user and group: one row per segment (NSE, BSE, MCXSX, DSE) and scrip, and a COMBINED row
+-- Stock view of a user and group: one row per segment (NSE, BSE, MSE, DSE) and scrip, and a COMBINED row
 -- per scrip. A column for each template column id: 1 segment, 2 token, 3 series, 31 symbol, 76 closing price, 8 LTP,
 -- 5001.. the scrip name, ISIN, DP, receivables, today, total, collateral and POOL figures.
 CREATE TABLE stock_view (

@@ -174,6 +174,10 @@ public partial class CollateralModification : FT.BasePage
                         GetInitiatorValues();
                     }
                 }
+                else
+                {
+                    GetInitiatorValues();
+                }
              }
         }
         catch (Exception ex)
@@ -1359,6 +1363,14 @@ public partial class CollateralModification : FT.BasePage
 
             if (htColumnMap["5042"] == null) htColumnMap.Add("5042", strHidTotalCollateralQty);
 
+            if (htColumnMap["5043"] == null) htColumnMap.Add("5043", strHidBuyAveragePrice);
+
+            if (htColumnMap["5044"] == null) htColumnMap.Add("5044", strHidIndicator);
+
+            if (htColumnMap["5045"] == null) htColumnMap.Add("5045", strHidCurrentValue);
+
+            if (htColumnMap["5046"] == null) htColumnMap.Add("5046", strHidMTMValue);
+
             htColumnMap.Add("nSellOfToday", "nSellOfToday");
             htColumnMap.Add("nSellOfReceivables", "nSellOfReceivables");
             htColumnMap.Add("nSellOfDemat", "nSellOfDemat");
@@ -1791,12 +1803,14 @@ public partial class CollateralModification : FT.BasePage
             string strNSEAvQty = "0";
             string strBSEAvQty = "0";
             string strMCXSXAvQty = "0";
+            string strDSEAvQty = "0";
 
             string strDPBlockQty = "0";
             string strPOOLBlockQty = "0";
             string strNSEBlockQty = "";
             string strBSEBlockQty = "0";
             string strMCXSXBlockQty = "0";
+            string strDSEBlockQty = "0";
             string strCollBlckLogic = "0";
 
             string strDPCollQty = "0";
@@ -1804,24 +1818,28 @@ public partial class CollateralModification : FT.BasePage
             string strNSECollQty = "0";
             string strBSECollQty = "0";
             string strMCXSXCollQty = "0";
+            string strDSECollQty = "0";
 
             string strDPCollBlockQty = "0";
             string strPOOLCollBlockQty = "0";
             string strNSECollBlockQty = "";
             string strBSECollBlockQty = "0";
             string strMCXSXCollBlockQty = "0";
+            string strDSECollBlockQty = "0";
 
             string strDPCollHairCutPerc = "0";
             string strPOOLCollHairCutPerc = "0";
             string strNSECollHairCutPerc = "0";
             string strBSECollHairCutPerc = "0";
             string strMCXSXCollHairCutPerc = "0";
+            string strDSECollHairCutPerc = "0";
 
             string strDPCollValue = "0";
             string strPOOLCollValue = "0";
             string strNSECollValue = "0";
             string strBSECollValue = "0";
             string strMCXSXCollValue = "0";
+            string strDSECollValue = "0";
             string strCollPrice = "";
 
             txtISIN.Disabled = true;
@@ -1838,11 +1856,13 @@ public partial class CollateralModification : FT.BasePage
             DataRow drNSE;
             DataRow drBSE;
             DataRow drMCXSX;
+            DataRow drDSE;
             DataRow drCombined;
 
-            drNSE = dtNSE.Rows[0];
-            drBSE = dtBSE.Rows[0];
-            drMCXSX = dtMCXSX.Rows[0];
+            drNSE = dtNSE.Rows.Count > 0 ? dtNSE.Rows[0] : null;
+            drBSE = dtBSE.Rows.Count > 0 ? dtBSE.Rows[0] : null;
+            drMCXSX = dtMCXSX.Rows.Count > 0 ? dtMCXSX.Rows[0] : null;
+            drDSE = dtDSE.Rows.Count > 0 ? dtDSE.Rows[0] : null;
             drCombined = dtCombined.Rows[0];
 
             strCollPrice = drCombined["5020"].ToString();
@@ -1887,7 +1907,7 @@ public partial class CollateralModification : FT.BasePage
             tdPOOLCollHairCut.InnerText = strPOOLCollHairCutPerc;
             tdPOOLCollValue.InnerText = strPOOLCollValue;
 
-            if (exchangesAllowed[((int)eMktSegmentsIdx.NSE).ToString()] == "ON")
+            if (drNSE != null && exchangesAllowed[((int)eMktSegmentsIdx.NSE).ToString()] == "ON")
             {
                 strNSEAvQty = drNSE["5007"].ToString();
                 strNSEBlockQty = CalculateRecvBlock(drNSE["5007"].ToString(), drNSE["5008"].ToString());
@@ -1905,7 +1925,7 @@ public partial class CollateralModification : FT.BasePage
                 tdNSECollValue.InnerText = strNSECollValue;
             }
 
-            if (exchangesAllowed[((int)eMktSegmentsIdx.BSE).ToString()] == "ON")
+            if (drBSE != null && exchangesAllowed[((int)eMktSegmentsIdx.BSE).ToString()] == "ON")
             {
                 strBSEAvQty = drBSE["5007"].ToString();
                 strBSEBlockQty = CalculateRecvBlock(drBSE["5007"].ToString(), drBSE["5008"].ToString());
@@ -1923,7 +1943,7 @@ public partial class CollateralModification : FT.BasePage
                 tdBSECollValue.InnerText = strBSECollValue;
             }
 
-            if (exchangesAllowed[((int)eMktSegmentsIdx.MSE).ToString()] == "ON")
+            if (drMCXSX != null && exchangesAllowed[((int)eMktSegmentsIdx.MSE).ToString()] == "ON")
             {
                 strMCXSXAvQty = drMCXSX["5007"].ToString();
                 strMCXSXBlockQty = CalculateRecvBlock(drMCXSX["5007"].ToString(), drMCXSX["5008"].ToString());
@@ -1939,6 +1959,24 @@ public partial class CollateralModification : FT.BasePage
                 tdMCXSXCollBlockQty.InnerText = strMCXSXCollBlockQty;
                 tdMCXSXCollHairCut.InnerText = strMCXSXCollHairCutPerc;
                 tdMCXSXCollValue.InnerText = strMCXSXCollValue;
+            }
+
+            if (drDSE != null && exchangesAllowed[((int)eMktSegmentsIdx.DSE).ToString()] == "ON")
+            {
+                strDSEAvQty = drDSE["5007"].ToString();
+                strDSEBlockQty = CalculateRecvBlock(drDSE["5007"].ToString(), drDSE["5008"].ToString());
+                strDSECollQty = drDSE["5024"].ToString();
+                strDSECollHairCutPerc = drCombined["5037"].ToString(); // Come to the combined dataset
+                strCollBlckLogic = Convert.ToString(intColl4BlockLogic);
+                strDSECollBlockQty = CalculateCollBlckQty(strDSECollQty, strDSEAvQty, strDSEBlockQty, strCollBlckLogic);
+                strDSECollValue = CalculateCollValue(strDSECollQty, strDSECollBlockQty, strDSECollHairCutPerc, strCollPrice);
+
+                tdDSEAvQty.InnerText = strDSEAvQty;
+                tdDSEBlockQty.InnerText = strDSEBlockQty;
+                tdDSECollQty.InnerText = strDSECollQty;
+                tdDSECollBlockQty.InnerText = strDSECollBlockQty;
+                tdDSECollHairCut.InnerText = strDSECollHairCutPerc;
+                tdDSECollValue.InnerText = strDSECollValue;
             }
 
 
@@ -2143,7 +2181,7 @@ public partial class CollateralModification : FT.BasePage
     {
         try
         {
-            if (Request.QueryString.Count > 0)
+            if (Request.QueryString.Count > 0 && Request["Product"] != null)
             {
                 if (Request["Product"] != null)
                 {
@@ -2319,7 +2357,7 @@ public partial class CollateralModification : FT.BasePage
 
 
             dv = dataSource.DefaultView;
-            filterclause = "[1] in ('MCXSX') and [5002] in ('" + strISINFilter + "')";
+            filterclause = "[1] in ('MSE') and [5002] in ('" + strISINFilter + "')";
             dv.RowFilter = filterclause;
             dtMCXSX = dv.ToTable();
 

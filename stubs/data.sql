@@ -24,7 +24,7 @@ CREATE TABLE session_keys (
 
 INSERT INTO users VALUES
     ('1001', '10', 'DEALER1', 'GRP1', '10.0.0.1', true, 'ON', 'ON', 'ON', 'OFF'),
-    ('1002', '10', 'DEALER2', 'GRP1', '10.0.0.1', false, 'ON', 'ON', 'ON', 'OFF');
+    ('1002', '10', 'DEALER2', 'GRP1', '10.0.0.1', false, 'ON', 'ON', 'ON', 'ON');
 
 INSERT INTO session_keys VALUES ('1001', '10', 0, 'K7Q2-1001-SESSION');
 
@@ -55,16 +55,17 @@ SELECT b.user_id, b.group_id, b.seg, b.token, 'EQ', b.symbol, b.scrip, b.isin, b
 FROM (VALUES
     ('1001', '10', 'NSE', '1594', 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 0, 0, 0, 100, 0, 100, 5, 0, 0, 0),
     ('1001', '10', 'BSE', '500209', 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 0, 0, 0, 40, 10, 40, 0, 0, 0, 0),
-    ('1001', '10', 'MCXSX', '7001', 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0),
+    ('1001', '10', 'MSE', '7001', 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0),
     ('1001', '10', 'COMBINED', NULL, 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 50, 0, 50, 140, 10, 140, 5, 20, 0, 20),
     ('1001', '10', 'NSE', '11536', 'TCS', 'TATA CONSULTANCY SERV LT', 'INE467B01029', 3500.00, 3480.00, 0, 0, 0, 100, 0, 100, 0, 0, 0, 0),
     ('1001', '10', 'BSE', '532540', 'TCS', 'TATA CONSULTANCY SERV LT', 'INE467B01029', 3500.00, 3480.00, 0, 0, 0, 25, 0, 0, 0, 0, 0, 0),
-    ('1001', '10', 'MCXSX', '7002', 'TCS', 'TATA CONSULTANCY SERV LT', 'INE467B01029', 3500.00, 3480.00, 0, 0, 0, 10, 0, 10, 0, 0, 0, 0),
+    ('1001', '10', 'MSE', '7002', 'TCS', 'TATA CONSULTANCY SERV LT', 'INE467B01029', 3500.00, 3480.00, 0, 0, 0, 10, 0, 10, 0, 0, 0, 0),
     ('1001', '10', 'COMBINED', NULL, 'TCS', 'TATA CONSULTANCY SERV LT', 'INE467B01029', 3500.00, 3480.00, 50, 0, 50, 135, 0, 110, 0, 0, 0, 0),
     ('1002', '10', 'NSE', '1594', 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 0, 0, 0, 10, 0, 10, 0, 0, 0, 0),
     ('1002', '10', 'BSE', '500209', 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0),
-    ('1002', '10', 'MCXSX', '7001', 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0),
-    ('1002', '10', 'COMBINED', NULL, 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 5, 0, 5, 10, 0, 10, 0, 0, 0, 0)
+    ('1002', '10', 'MSE', '7001', 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0),
+    ('1002', '10', 'DSE', '9001', 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 0, 0, 0, 4, 0, 4, 0, 0, 0, 0),
+    ('1002', '10', 'COMBINED', NULL, 'INFY', 'INFOSYS LTD', 'INE009A01021', 1500.00, 1510.00, 5, 0, 5, 14, 0, 14, 0, 0, 0, 0)
 ) AS b (user_id, group_id, seg, token, symbol, scrip, isin, price, ltp, dp_av, dp_bl, dp_coll, recv_av, recv_bl, sar_coll, today_av, pool_av, pool_bl, pool_coll)
 CROSS JOIN LATERAL (SELECT b.dp_av + b.recv_av + b.today_av + b.pool_av AS total_av, b.dp_bl + b.recv_bl + b.pool_bl AS total_bl) AS t
 CROSS JOIN LATERAL (SELECT

@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using FT.TradingBL;
 using Xunit;
@@ -25,6 +26,12 @@ namespace FT.Tests
             Assert.Equal("60", objPage.Cell("tdTotalCollQty"));
             Assert.Equal("168000.00", objPage.Cell("tdNSECollValue"));
             Assert.Equal("60", objPage.Input("txtNSENewCollQty"));
+
+            // without Product the signed-in user is the initiator, as with NETNET
+            objPage.Get("CollateralModification.aspx");
+            objPage.PostBack("CollateralModification.aspx", "ddlExchange", "0", "hidISIN", StockViewTests.TCS, "btnApply", "Apply");
+            string strLog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../src/App_Data/ErrorLog.txt");
+            Assert.EndsWith("Initiator Code --> 9  InitiatorID --> 1001", File.ReadAllLines(strLog).Last(l => l.Contains("ApplyClick")));
         }
 
         private static CollateralQtyModification NewMessage(string strDealerId, string strManagerVersion, int intMsgLength)

@@ -24,6 +24,7 @@ namespace FT.Tests
             Assert.All(strRows.Skip(1), r => Assert.Equal(intColumns, StockViewTests.VisibleCells(r).Count));
             Assert.Contains("<td>NSE INFY EQ</td>", objPage.Html);
             Assert.Contains("<td>BSE TCS EQ</td>", objPage.Html);
+            Assert.Contains("<td>MSE TCS EQ</td>", objPage.Html);
             Assert.Contains(">COMBINED INFY EQ</td>", objPage.Html);
         }
 

@@ -28,6 +28,25 @@ namespace FT.Tests
             objPage.PostBack(PageClient.PageUrl, "hidISIN", StockViewTests.TCS, "btnSV", "SV");
             Assert.Equal("TCS", objPage.Input("txtScripName"));
             Assert.Equal("3500.00", objPage.Input("txtCollateralPrice"));
+            Assert.Equal("10", objPage.Cell("tdMCXSXAvQty"));
+        }
+
+        [Fact]
+        public void PanelTakesEachExchangeRowTheScripHas()
+        {
+            // only the NSE and COMBINED rows are bound: the other exchanges stay 0
+            PageClient objPage = PageClient.SignIn("1001");
+            objPage.PostBack(PageClient.PageUrl, "ddlExchange", "1", "btnSubmit", "Submit");
+            objPage.PostBack(PageClient.PageUrl, "hidISIN", StockViewTests.INFY, "btnSV", "SV");
+            Assert.Equal(new[] { "50", "20", "100", "0", "0", "0", "170" }, Row(objPage, "AvQty"));
+
+            // 1002 has DSE on and holds INFY there
+            PageClient objDSE = PageClient.SignIn("1002");
+            objDSE.PostBack(PageClient.PageUrl, "hidISIN", StockViewTests.INFY, "btnSV", "SV");
+            Assert.Equal("4", objDSE.Cell("tdDSEAvQty"));
+            Assert.Equal("4800.00", objDSE.Cell("tdDSECollValue"));
+            Assert.Equal("4", objDSE.Input("txtDSENewCollQty"));
+            Assert.False(objDSE.IsDisabled("txtDSENewCollQty"));
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace FT.TradingBL
         {
             { (int)eMktSegmentsIdx.NSE, "NSE" },
             { (int)eMktSegmentsIdx.BSE, "BSE" },
-            { (int)eMktSegmentsIdx.MSE, "MCXSX" },
+            { (int)eMktSegmentsIdx.MSE, "MSE" },
             { (int)eMktSegmentsIdx.DSE, "DSE" }
         };
 

@@ -14,7 +14,7 @@ namespace FT.Stubs
 {
     public static class Program
     {
-        private static readonly string[] strQtyFields = { "DP", "POOL", "NSE", "BSE", "MCXSX", "DSE" };
+        private static readonly string[] strQtyFields = { "DP", "POOL", "NSE", "BSE", "MSE", "DSE" };
 
         public static void Main(string[] args)
         {
