@@ -157,7 +157,7 @@ public partial class CollateralModification : FT.BasePage
 
                 if ((Request.QueryString.Count > 0) && (Request["Product"] != null))
                 {
-                    if (Request["Product"].ToString().ToUpper() == "NETNET")
+                    if (Request["Product"].ToUpper() == "NETNET")
                     {
                         FTReportGridUC1.BindReportGrid(BindStockView());
                         GetInitiatorValues();
@@ -290,7 +290,7 @@ public partial class CollateralModification : FT.BasePage
 
                     if (grdRow.Cells[colIdx].ID == ((int)eGENTOKEN.SYMBOL).ToString()) colSymbolIdx = colIdx;
 
-                    if (grdRow.Cells[colIdx].ID == (((int)eGENTOKEN.CLOSINGPRICE)).ToString()) colClosePrIdx = colIdx;
+                    if (grdRow.Cells[colIdx].ID == ((int)eGENTOKEN.CLOSINGPRICE).ToString()) colClosePrIdx = colIdx;
 
                     if (grdRow.Cells[colIdx].ID == "5003") colDPAvailIdx = colIdx;
 
@@ -1086,27 +1086,27 @@ public partial class CollateralModification : FT.BasePage
                 }
                 if (IsMobileRequest == false)
                 {
-                    if (grdMobRow.Cells[colMktSegIdx].Text.ToString().Trim() == "NSE")
+                    if (grdMobRow.Cells[colMktSegIdx].Text.Trim() == "NSE")
                     {
                         strColor = ((int)eMktSegmentsColors.NSE).ToString();
                     }
-                    if (grdMobRow.Cells[colMktSegIdx].Text.ToString().Trim() == "BSE")
+                    if (grdMobRow.Cells[colMktSegIdx].Text.Trim() == "BSE")
                     {
                         strColor = ((int)eMktSegmentsColors.BSE).ToString();
                     }
-                    if (grdMobRow.Cells[colMktSegIdx].Text.ToString().Trim() == "MSE")
+                    if (grdMobRow.Cells[colMktSegIdx].Text.Trim() == "MSE")
                     {
                         strColor = ((int)eMktSegmentsColors.MSE).ToString();
                     }
-                    if (grdMobRow.Cells[colMktSegIdx].Text.ToString().Trim() == "DSE")
+                    if (grdMobRow.Cells[colMktSegIdx].Text.Trim() == "DSE")
                     {
                         strColor = ((int)eMktSegmentsColors.DSE).ToString();
                     }
-                    if (grdMobRow.Cells[colTokenIdx].Text.ToString().Trim() == null || grdMobRow.Cells[colTokenIdx].Text.ToString().Trim() == "&nbsp;")
+                    if (grdMobRow.Cells[colTokenIdx].Text.Trim() == null || grdMobRow.Cells[colTokenIdx].Text.Trim() == "&nbsp;")
                     {
                         grdMobRow.Cells[colTokenIdx].Text = "";
                     }
-                    grdMobRow.ID = "|" + grdMobRow.Cells[colTokenIdx].Text.ToString().Trim() + "|" + strColor;
+                    grdMobRow.ID = "|" + grdMobRow.Cells[colTokenIdx].Text.Trim() + "|" + strColor;
                 }
             }
             if (e.Row.RowType == DataControlRowType.Footer)
@@ -2076,7 +2076,7 @@ public partial class CollateralModification : FT.BasePage
             if (strCollQty.Length == 0)
                 strCollQty = "0";
 
-            strCalCulatedCollValue = Convert.ToString(((Convert.ToInt32(strCollQty) - Convert.ToInt32(strCollBlockQty)) * (1 - Convert.ToDouble(strCollHairCut) / 100) * Convert.ToDouble(strCollPrice)).ToString("F2"));
+            strCalCulatedCollValue = ((Convert.ToInt32(strCollQty) - Convert.ToInt32(strCollBlockQty)) * (1 - Convert.ToDouble(strCollHairCut) / 100) * Convert.ToDouble(strCollPrice)).ToString("F2");
         }
         catch (Exception ex)
         {
@@ -2185,7 +2185,7 @@ public partial class CollateralModification : FT.BasePage
             {
                 if (Request["Product"] != null)
                 {
-                    if (Request["Product"].ToString().ToUpper() == "NETNET")
+                    if (Request["Product"].ToUpper() == "NETNET")
                     {
                         if (objUser == null)
                             objUser = SessionManager.GetLoggedinUser;
