@@ -394,8 +394,6 @@ public partial class CollateralModification : FT.BasePage
 
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
-                GridViewRow grdMobRow = e.Row;
-
                 for (int colIdx = 0; colIdx < grdRow.Cells.Count; colIdx++)
                 {
                     if (IsMobileRequest == false)
@@ -479,7 +477,7 @@ public partial class CollateralModification : FT.BasePage
                     try
                     {
                         if (grdRow.Cells[colIdx].ID == ((int)eGENTOKEN.CLOSINGPRICE).ToString())
-                            grdMobRow.Cells[colIdx].Text = CommonMethods.FormatNumber(Convert.ToDouble(e.Row.Cells[colIdx].Text), 2);
+                            e.Row.Cells[colIdx].Text = CommonMethods.FormatNumber(Convert.ToDouble(e.Row.Cells[colIdx].Text), 2);
                     }
                     catch { }
 
@@ -1086,27 +1084,27 @@ public partial class CollateralModification : FT.BasePage
                 }
                 if (IsMobileRequest == false)
                 {
-                    if (grdMobRow.Cells[colMktSegIdx].Text.Trim() == "NSE")
+                    if (e.Row.Cells[colMktSegIdx].Text.Trim() == "NSE")
                     {
                         strColor = ((int)eMktSegmentsColors.NSE).ToString();
                     }
-                    if (grdMobRow.Cells[colMktSegIdx].Text.Trim() == "BSE")
+                    if (e.Row.Cells[colMktSegIdx].Text.Trim() == "BSE")
                     {
                         strColor = ((int)eMktSegmentsColors.BSE).ToString();
                     }
-                    if (grdMobRow.Cells[colMktSegIdx].Text.Trim() == "MSE")
+                    if (e.Row.Cells[colMktSegIdx].Text.Trim() == "MSE")
                     {
                         strColor = ((int)eMktSegmentsColors.MSE).ToString();
                     }
-                    if (grdMobRow.Cells[colMktSegIdx].Text.Trim() == "DSE")
+                    if (e.Row.Cells[colMktSegIdx].Text.Trim() == "DSE")
                     {
                         strColor = ((int)eMktSegmentsColors.DSE).ToString();
                     }
-                    if (grdMobRow.Cells[colTokenIdx].Text.Trim() == null || grdMobRow.Cells[colTokenIdx].Text.Trim() == "&nbsp;")
+                    if (e.Row.Cells[colTokenIdx].Text.Trim() == null || e.Row.Cells[colTokenIdx].Text.Trim() == "&nbsp;")
                     {
-                        grdMobRow.Cells[colTokenIdx].Text = "";
+                        e.Row.Cells[colTokenIdx].Text = "";
                     }
-                    grdMobRow.ID = "|" + grdMobRow.Cells[colTokenIdx].Text.Trim() + "|" + strColor;
+                    e.Row.ID = "|" + e.Row.Cells[colTokenIdx].Text.Trim() + "|" + strColor;
                 }
             }
             if (e.Row.RowType == DataControlRowType.Footer)
@@ -1657,8 +1655,7 @@ public partial class CollateralModification : FT.BasePage
             {
                 grdRow.Cells[colidx].ID = grdRow.Cells[colidx].Text;
                 grdRow.Cells[colidx].Text = GetColumnName(grdRow.Cells[colidx].Text);
-                string strResourceName = ResourceManager.GetCultureSpecificNames(grdRow.Cells[colidx].Text);
-                grdRow.Cells[colidx].Text = strResourceName;
+                grdRow.Cells[colidx].Text = ResourceManager.GetCultureSpecificNames(grdRow.Cells[colidx].Text);
 
                 if (grdRow.Cells[colidx].ID == ((int)eGENTOKEN.CLOSINGPRICE).ToString())
                     grdRow.Cells[colidx].Width = Unit.Pixel(150);
