@@ -1865,7 +1865,7 @@ public partial class CollateralModification : FT.BasePage
             strCollPrice = drCombined["5020"].ToString();
             txtCollateralPrice.Value = strCollPrice;
             txtISIN.Value = drCombined["5002"].ToString();
-            txtScripName.Value = drCombined["31"].ToString();
+            txtScripName.Value = drCombined[((int)eGENTOKEN.SYMBOL).ToString()].ToString();
 
             if (objUser == null)
                 objUser = SessionManager.GetLoggedinUser;
