@@ -2180,20 +2180,17 @@ public partial class CollateralModification : FT.BasePage
         {
             if (Request.QueryString.Count > 0 && Request["Product"] != null)
             {
-                if (Request["Product"] != null)
+                if (Request["Product"].ToUpper() == "NETNET")
                 {
-                    if (Request["Product"].ToUpper() == "NETNET")
-                    {
-                        if (objUser == null)
-                            objUser = SessionManager.GetLoggedinUser;
-                        strInitiatorCode = "9";
-                        strInitiatorID = objUser.UserId;
-                    }
-                    else
-                    {
-                        strInitiatorCode = Request.QueryString["InitiatorCode"].ToString();
-                        strInitiatorID = Request.QueryString["InitiatorId"].ToString();
-                    }
+                    if (objUser == null)
+                        objUser = SessionManager.GetLoggedinUser;
+                    strInitiatorCode = "9";
+                    strInitiatorID = objUser.UserId;
+                }
+                else
+                {
+                    strInitiatorCode = Request.QueryString["InitiatorCode"].ToString();
+                    strInitiatorID = Request.QueryString["InitiatorId"].ToString();
                 }
             }
             else
